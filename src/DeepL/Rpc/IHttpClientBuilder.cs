@@ -17,6 +17,7 @@ namespace DeepL.Rpc
 		IHttpClientBuilder WithSessionCookieForSso();
 		IHttpClientBuilder WithoutSessionCookie();
 		IHttpClientBuilder WithSsoCookies(Func<UserSso, IEnumerable<Cookie>> factory);
+		IHttpClientBuilder WithHttpClientHandler(Action<HttpClientHandler> action);
 		IHttpClientBuilder WithHttpClient(Action<HttpClient> action);
 
 		IHttpClientBuild Create();

@@ -1,0 +1,10 @@
+using JetBrains.Annotations;
+
+namespace DeepL.Models.Account
+{
+	[PublicAPI]
+	public interface IUser
+	{
+		bool IsLoggedIn { get; }
+	}
+}

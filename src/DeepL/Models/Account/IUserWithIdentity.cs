@@ -1,0 +1,10 @@
+using JetBrains.Annotations;
+
+namespace DeepL.Models.Account
+{
+	[PublicAPI]
+	public interface IUserWithIdentity : IUser
+	{
+		string? Token { get; }
+	}
+}

@@ -1,0 +1,11 @@
+using JetBrains.Annotations;
+
+namespace DeepL.Models.OptionsHandling
+{
+	[PublicAPI]
+	public enum ProxyProtocolScheme
+	{
+		Http,
+		Https
+	}
+}

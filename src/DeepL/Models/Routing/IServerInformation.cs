@@ -1,0 +1,10 @@
+using JetBrains.Annotations;
+
+namespace DeepL.Models.Routing
+{
+	[PublicAPI]
+	public interface IServerInformation
+	{
+		bool IsTest { get; }
+	}
+}
