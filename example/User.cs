@@ -1,0 +1,5 @@
+using DeepL.Models.Account;
+
+namespace Example;
+
+internal sealed record User(bool IsLoggedIn, string? Token) : IUserWithIdentity;
