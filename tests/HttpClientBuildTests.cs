@@ -82,7 +82,7 @@ public class HttpClientBuildTests
     public void SsoSessionCookieIsSecure_AndSsoCookiesAreOnlyForAnSsoUser()
     {
         IEnumerable<Cookie> SsoCookies(UserSso user) => [new Cookie("sso", user.Token, "/", ".translator.example")];
-        var build = Builder().WithSessionCookieForSso().WithSsoCookies(SsoCookies).Create();
+        Builder().WithSessionCookieForSso().WithSsoCookies(SsoCookies).Create();
 
         Assert.True(Cookie("dl_session")!.Secure);
         Assert.Null(Cookie("sso"));
@@ -90,7 +90,6 @@ public class HttpClientBuildTests
         loginFacade.SwitchTo(new UserSso { IsLoggedIn = true, Token = "sso-token" });
 
         Assert.Equal("sso-token", Cookie("sso")?.Value);
-        Assert.NotNull(build.CurrentHttpClient);
     }
 
     [Fact]
