@@ -78,10 +78,11 @@ public class HttpClientBuildTests
         Assert.Equal("App/1.0 (Linux)", userAgentSeenByHook);
     }
 
+    private static IEnumerable<Cookie> SsoCookies(UserSso user) => [new Cookie("sso", user.Token, "/", ".translator.example")];
+
     [Fact]
     public void SsoSessionCookieIsSecure_AndSsoCookiesAreOnlyForAnSsoUser()
     {
-        IEnumerable<Cookie> SsoCookies(UserSso user) => [new Cookie("sso", user.Token, "/", ".translator.example")];
         Builder().WithSessionCookieForSso().WithSsoCookies(SsoCookies).Create();
 
         Assert.True(Cookie("dl_session")!.Secure);
@@ -90,6 +91,18 @@ public class HttpClientBuildTests
         loginFacade.SwitchTo(new UserSso { IsLoggedIn = true, Token = "sso-token" });
 
         Assert.Equal("sso-token", Cookie("sso")?.Value);
+    }
+
+    [Fact]
+    public void WithoutSessionCookieSsoCookiesStillFollowTheUser()
+    {
+        Builder().WithoutSessionCookie().WithSsoCookies(SsoCookies).Create();
+
+        loginFacade.SwitchTo(new UserSso { IsLoggedIn = true, Token = "sso-token" });
+        Assert.Equal("sso-token", Cookie("sso")?.Value);
+
+        loginFacade.SwitchTo(LoginFacadeFake.User(false, "tok"));
+        Assert.Null(Cookie("sso"));
     }
 
     [Fact]

@@ -106,9 +106,10 @@ internal class HttpClientBuild : IHttpClientBuild
         observeHttpClient = new BehaviorSubject<HttpClient>(BuildHttpClient())
             .DisposeLaterBy(compositeDisposable);
 
-        // Login changes cause a rebuild only when session cookies are used, whereas proxy changes
-        // always cause one.
-        Observable.Merge(loginFacade.ObserveUserChanges.Where(_ => configuration.UseSessionCookie).SelectUnit(),
+        // Login changes cause a rebuild only when session or SSO cookies are used, whereas proxy
+        // changes always cause one.
+        Observable.Merge(loginFacade.ObserveUserChanges
+                    .Where(_ => configuration.UseSessionCookie || configuration.SsoCookiesFactory != null).SelectUnit(),
                 userProxyHandling.ObserveChange)
             .Select(_ => BuildHttpClient())
             .Subscribe(observeHttpClient)
