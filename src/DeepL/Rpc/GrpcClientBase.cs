@@ -67,7 +67,7 @@ public abstract class GrpcClientBase<T> : IDisposable where T : ClientBase<T>
         retryForeverPolicy = Policy.Handle<RpcException>(ex => defaultRetryStatusCodes.Contains(ex.StatusCode))
             .OrInner<RpcException>(ex => defaultRetryStatusCodes.Contains(ex.StatusCode))
             .WaitAndRetryForeverAsync(
-                _ => TimeSpan.FromMilliseconds(Math.Min(defaultRetryDelayMillis * _, defaultMaxRetryDelayMillis)),
+                retryAttempt => TimeSpan.FromMilliseconds(Math.Min(defaultRetryDelayMillis * retryAttempt, defaultMaxRetryDelayMillis)),
                 (exception, timespan) =>
                 {
                     logger.Info("gRPC call failed. Waiting {Time} ms. Exception: {Exception}", timespan.TotalMilliseconds,
@@ -94,18 +94,10 @@ public abstract class GrpcClientBase<T> : IDisposable where T : ClientBase<T>
     /// compute its own deadline.
     /// </summary>
     protected Task<T2> WithRetryForever<T2>(Func<AsyncUnaryCall<T2>> grpcAction) =>
-        retryForeverPolicy.ExecuteAsync(async () =>
-        {
-            var result = await grpcAction();
-            return result;
-        });
+        retryForeverPolicy.ExecuteAsync(async () => await grpcAction());
 
     protected Task<T2> WithRetryTimes<T2>(Func<AsyncUnaryCall<T2>> grpcAction) =>
-        retryTimesPolicy.ExecuteAsync(async () =>
-        {
-            var result = await grpcAction();
-            return result;
-        });
+        retryTimesPolicy.ExecuteAsync(async () => await grpcAction());
 
     public virtual void Dispose()
     {
