@@ -2,10 +2,10 @@ using JetBrains.Annotations;
 
 namespace DeepL.Models.Account
 {
-	[PublicAPI]
 	/// <summary>
 	/// A user signed in through single sign-on.
 	/// </summary>
+	[PublicAPI]
 	public class UserSso : IUserWithIdentity
 	{
 		public bool IsLoggedIn { get; init; }
