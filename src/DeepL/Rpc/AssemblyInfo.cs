@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("LogicTests")]
 [assembly: InternalsVisibleTo("Macos, PublicKey=0024000004800000940000000602000000240000525341310004000001000100e545863298c616dae7a88f6e1756a60dcb4e2d6600cecd575e24b316063e38e0ff5ef5f80d20d1c55d862b7693688c48174693de2192d3a8f37bc2092dfcc65efec9f573ca0c263e88031d8e29803243fb4e9245b2c977b31c415fc9dd30a471c7ed14de19ece26590ab32b0ec1295c4ec590260c9f32f27f8a3597910f0b3")]
 [assembly: InternalsVisibleTo("Remote")]
-[assembly: InternalsVisibleTo("Example")]
 
 namespace DeepL.Rpc;
 
